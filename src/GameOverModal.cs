@@ -82,6 +82,10 @@ public class GameOverModal : ModalClops {
     retryButton.Cached<AlphaGroup>().Alpha = 0;
 
     Go.to(retryButton.Cached<AlphaGroup>(), 0.3f, new GoTweenConfig().floatProp("Alpha", 1).setDelay(0.2f));
+
+    if(Game.Instance.scoreManager.kills >= scoreToShowRatePrompt) {
+      RatePrompt.PromptIfNeeded();
+    }
   }
 
   

@@ -35,8 +35,8 @@ public static class RectExtensions {
   /// </summary>
   public static Rect EncompasingRect (Rect a, Rect b) {
     return Rect.MinMaxRect (Mathf.Min(a.xMin, b.xMin), 
-      Mathf.Max(a.yMax, b.yMax), 
+      Mathf.Min(a.yMin, b.yMin), 
       Mathf.Max(a.xMax, b.xMax), 
-      Mathf.Min(a.yMin, b.yMin));
+      Mathf.Max(a.yMax, b.yMax));
   }
 }

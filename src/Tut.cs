@@ -21,9 +21,8 @@ public class Tut : MonoBehavclops {
 
     public void StartTut() {
         _origPlayerSpeed = Game.Instance.player.normalSpeed;
-        // Multiplying by 1 leaves the speed unchanged; Complete still ramps from half of the saved
-        // speed back to full.
-        Game.Instance.player.normalSpeed *= 1f;
+        // The tutorial runs at half speed; Complete ramps from half of the saved speed back to full.
+        Game.Instance.player.normalSpeed *= 0.5f;
 
         GameObject.SetActive(true);
     }
@@ -121,6 +120,8 @@ public class Tut : MonoBehavclops {
     }
 
     void Complete() {
+        // Moves past the last step, so Update completes the tutorial only once.
+        ++step;
         Tween(0.3f, delegate(float t) {
             Game.Instance.player.normalSpeed = Mathf.Lerp(_origPlayerSpeed * 0.5f, _origPlayerSpeed, t);
         });

@@ -46,8 +46,9 @@ public static class UnityURLClient
             // Waits until the download finishes or fails.
             yield return www;
             
-            // If the timer already reported a timeout, this late result is dropped.
-            if (_hasTimedOut)
+            // If the timer already reported a timeout, or the other send already answered, this
+            // late result is dropped.
+            if (_hasTimedOut || _hasCompleted)
             {
                 yield break;
             }

@@ -1,0 +1,20 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Runs coroutines for objects that are not MonoBehaviours.
+/// </summary>
+public class CoroutineProxy : AutoInstantiatingSingleton<CoroutineProxy>
+{
+	public void DoDelay(float seconds, System.Action action)
+	{
+		StartCoroutine(DelayRoutine(seconds, action));
+	}
+
+	private IEnumerator DelayRoutine(float seconds, System.Action action)
+	{
+		yield return new WaitForSeconds(seconds);
+
+		action();
+	}
+}
