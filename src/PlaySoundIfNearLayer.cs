@@ -43,13 +43,13 @@ public class PlaySoundIfNearLayer : MonoBehavclops
 	{
 		if (_isNearPlayer)
 		{
-			// The tween writes the public volume field rather than the source, so it must stay
-			// public for floatProp to find it.
-			Go.to(transform,0.2f,new GoTweenConfig().floatProp("volume",1f,false));
+			// The tween writes this script's volume field rather than the source, which floatProp
+			// finds by name.
+			Go.to(this,0.2f,new GoTweenConfig().floatProp("volume",1f,false));
 		}
 		else
 		{
-			Go.to(transform,0.2f,new GoTweenConfig().floatProp("volume",0f,false));
+			Go.to(this,0.2f,new GoTweenConfig().floatProp("volume",0f,false));
 		}
 		// Copied every frame because the tween only drives the field.
 		audioSource.volume = volume;

@@ -12,29 +12,6 @@ public class GameFlowTests : SceneTest
 
     static GameObject Find(string name) { return GameObject.Find(name); }
 
-    // Skips the tutorial, waits out the launch intro and taps to play; no followers unless asked.
-    static void Play(bool followers = false)
-    {
-        SetStatic(typeof(Game), "HasShownTut", true);
-        if (!followers) Game.followerSpawner.countAtStart = 0;
-        if (!followers) Game.followerSpawner.interval = 0;
-        Do("wait 4.5");
-        Do("tap");
-    }
-
-    static void Relaunch()
-    {
-        Host.Reset();
-        SetStatic(typeof(AppController), "_hasLaunched", false);
-        Program.Start();
-    }
-
-    static void Drown()
-    {
-        Runner.Position = Scene.PondPosition;
-        Frames(2);
-    }
-
     [Fact]
     public void LaunchCountsOnceIntroPlaysAndResumeFetchesConfig()
     {

@@ -41,6 +41,30 @@ public abstract class SceneTest
 
     protected static string Do(string command) { return Program.Command(command); }
 
+    // Skips the tutorial, waits out the launch intro and taps to play; the spawners stay idle
+    // unless asked, so that nothing kills the runner that the test does not send.
+    protected static void Play(bool spawners = false)
+    {
+        SetStatic(typeof(Game), "HasShownTut", true);
+        foreach (var spawner in new[] { Game.followerSpawner, Game.carSpawner })
+            if (!spawners) spawner.interval = spawner.countAtStart = 0;
+        Do("wait 4.5");
+        Do("tap");
+    }
+
+    protected static void Relaunch()
+    {
+        Host.Reset();
+        SetStatic(typeof(AppController), "_hasLaunched", false);
+        Program.Start();
+    }
+
+    protected static void Drown()
+    {
+        Runner.Position = Scene.PondPosition;
+        Frames(2);
+    }
+
     protected static void Frames(int count)
     {
         for (var i = 0; i < count; i++) Host.Step(1 / 60f);
