@@ -213,7 +213,7 @@ public static class Scene
 
         var gameOver = Modal("GameOverModal");
         game.gameOverModal = gameOver.AddComponent<GameOverModal>();
-        game.gameOverModal.scoreToShowRatePrompt = 3;
+        game.gameOverModal.scoreToShowRatePrompt = 2;
         game.gameOverModal.timeField = Field("TimeField", gameOver.transform, "TIME", 6, true, true);
         game.gameOverModal.bestTimeField = Field("BestTimeField", gameOver.transform, "BEST TIME", 3, true, false);
         game.gameOverModal.killsField = Field("KillsField", gameOver.transform, "KILLS", 0, false, true);
@@ -307,10 +307,10 @@ public static class Scene
     {
         var spawner = Make("FollowerSpawner").AddComponent<SafeSpawner>();
         spawner.spawnRect = new Rect(-70, -110, 140, 180);
-        spawner.minDistanceFromPlayer = 12;
-        spawner.maxDistanceFromPlayer = 20;
-        spawner.minDistanceFromPlayerAtStart = 8;
-        spawner.maxDistanceFromPlayerAtStart = 14;
+        spawner.minDistanceFromPlayer = 16;
+        spawner.maxDistanceFromPlayer = 24;
+        spawner.minDistanceFromPlayerAtStart = 14;
+        spawner.maxDistanceFromPlayerAtStart = 20;
         spawner.countAtStart = 6;
         spawner.interval = 1.5f;
 
@@ -319,9 +319,9 @@ public static class Scene
         go.AddComponent<CircleCollider2D>().radius = 0.5f;
         go.AddComponent<Killable>();
         var follow = go.AddComponent<RigidbodyFollow>();
-        follow.speed = 5.5f;
-        follow.speedVariance = 1.5f;
-        go.AddComponent<FollowsAtDistance>().seeDistance = 15;
+        follow.speed = 5;
+        follow.speedVariance = 1;
+        go.AddComponent<FollowsAtDistance>().seeDistance = 12;
         var kill = go.AddComponent<KillOnContact>();
         kill.killType = KillType.Follower;
         kill.killableLayers = new[] { Killable(Layers.Player, "Runner") };

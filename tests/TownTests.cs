@@ -39,11 +39,11 @@ public class TownTests : SceneTest
         var outfits = Game.followerSpawner.prefab.GetComponent<FollowerSprite>().colorses.Select(c => c.body).ToList();
         foreach (var follower in followers)
         {
-            Assert.InRange((follower.Position - Runner.Position).magnitude, 7, 15);
+            Assert.InRange((follower.Position - Runner.Position).magnitude, 13, 21);
             Assert.Contains(follower.GetComponent<FollowerSprite>().body.color, outfits);
         }
         var line = "";
-        for (var i = 0; i < 50 && !Runner.isDead; i++) line += Do("wait 0.1");
+        for (var i = 0; i < 100 && !Runner.isDead; i++) line += Do("wait 0.1");
         Assert.Contains("PlayerDeathByFollowerThud", line);
         Assert.Contains(All<Follower>(), f => f.Cached<Rigidbody2D>().isKinematic);
     }
@@ -53,7 +53,7 @@ public class TownTests : SceneTest
     {
         Play();
         Runner.IsInvincible = true;
-        var near = Spawn(Game.followerSpawner.prefab, Runner.Position + new Vector3(10, 10, 0)).GetComponent<FollowsAtDistance>();
+        var near = Spawn(Game.followerSpawner.prefab, Runner.Position + new Vector3(7, 7, 0)).GetComponent<FollowsAtDistance>();
         var far = Spawn(Game.followerSpawner.prefab, Runner.Position + new Vector3(40, 0, 0)).GetComponent<FollowsAtDistance>();
         Wait(0.6f);
         Assert.True(near.IsFollowing);
