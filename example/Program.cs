@@ -144,6 +144,13 @@ public static class Program
         var line = string.Format("[{0:F1}s] {1} | buttons: {2} | modals: {3} | runner {4} {5}", Time.time,
             string.Join(" ", texts), string.Join(", ", buttons.Select(b => b.name)), string.Join(", ", modals.DefaultIfEmpty("none")),
             game.player.Position, game.player.isDead ? "dead" : "alive");
+        if (game.IsActive)
+        {
+            line += string.Format(" | energy {0} | followers {1} | cars:", game.player.Cached<Energy>().Value,
+                UnityEngine.Object.FindObjectsOfType<Follower>().Length);
+            foreach (var car in UnityEngine.Object.FindObjectsOfType<Car>())
+                line += string.Format(" {0}{1}{2}", car.direction, car.Position, car.IsStopped ? " stopped" : "");
+        }
         if (game.isPaused) line += " | paused";
         if (_sounds.Count > 0) line += " | sounds: " + string.Join(", ", _sounds);
         _sounds.Clear();
