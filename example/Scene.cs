@@ -311,8 +311,8 @@ public static class Scene
         spawner.maxDistanceFromPlayer = 24;
         spawner.minDistanceFromPlayerAtStart = 14;
         spawner.maxDistanceFromPlayerAtStart = 20;
-        spawner.countAtStart = 6;
-        spawner.interval = 1.5f;
+        spawner.countAtStart = 4;
+        spawner.interval = 2;
 
         var go = Make("Follower", _prefabs, 0, 0, Layers.Follower);
         go.AddComponent<Rigidbody2D>();

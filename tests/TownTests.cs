@@ -35,7 +35,7 @@ public class TownTests : SceneTest
     {
         Play(true);
         var followers = All<Follower>();
-        Assert.Equal(6, followers.Length);
+        Assert.Equal(4, followers.Length);
         var outfits = Game.followerSpawner.prefab.GetComponent<FollowerSprite>().colorses.Select(c => c.body).ToList();
         foreach (var follower in followers)
         {
