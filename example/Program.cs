@@ -146,8 +146,9 @@ public static class Program
             game.player.Position, game.player.isDead ? "dead" : "alive");
         if (game.IsActive)
         {
-            line += string.Format(" | energy {0} | followers {1} | cars:", game.player.Cached<Energy>().Value,
-                UnityEngine.Object.FindObjectsOfType<Follower>().Length);
+            var followers = UnityEngine.Object.FindObjectsOfType<Follower>().Select(f => f.Position - game.player.Position).OrderBy(d => d.magnitude);
+            line += string.Format(" | energy {0} | followers {1}{2} | cars:", game.player.Cached<Energy>().Value, followers.Count(),
+                followers.Any() ? ", nearest at " + (Vector2)followers.First() : "");
             foreach (var car in UnityEngine.Object.FindObjectsOfType<Car>())
                 line += string.Format(" {0}{1}{2}", car.direction, car.Position, car.IsStopped ? " stopped" : "");
         }

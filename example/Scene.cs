@@ -307,11 +307,11 @@ public static class Scene
     {
         var spawner = Make("FollowerSpawner").AddComponent<SafeSpawner>();
         spawner.spawnRect = new Rect(-70, -110, 140, 180);
-        spawner.minDistanceFromPlayer = 16;
-        spawner.maxDistanceFromPlayer = 24;
-        spawner.minDistanceFromPlayerAtStart = 14;
-        spawner.maxDistanceFromPlayerAtStart = 20;
-        spawner.countAtStart = 4;
+        spawner.minDistanceFromPlayer = 18;
+        spawner.maxDistanceFromPlayer = 26;
+        spawner.minDistanceFromPlayerAtStart = 18;
+        spawner.maxDistanceFromPlayerAtStart = 24;
+        spawner.countAtStart = 3;
         spawner.interval = 2;
 
         var go = Make("Follower", _prefabs, 0, 0, Layers.Follower);
@@ -319,9 +319,9 @@ public static class Scene
         go.AddComponent<CircleCollider2D>().radius = 0.5f;
         go.AddComponent<Killable>();
         var follow = go.AddComponent<RigidbodyFollow>();
-        follow.speed = 5;
+        follow.speed = 4;
         follow.speedVariance = 1;
-        go.AddComponent<FollowsAtDistance>().seeDistance = 12;
+        go.AddComponent<FollowsAtDistance>().seeDistance = 10;
         var kill = go.AddComponent<KillOnContact>();
         kill.killType = KillType.Follower;
         kill.killableLayers = new[] { Killable(Layers.Player, "Runner") };

@@ -35,11 +35,11 @@ public class TownTests : SceneTest
     {
         Play(true);
         var followers = All<Follower>();
-        Assert.Equal(4, followers.Length);
+        Assert.Equal(3, followers.Length);
         var outfits = Game.followerSpawner.prefab.GetComponent<FollowerSprite>().colorses.Select(c => c.body).ToList();
         foreach (var follower in followers)
         {
-            Assert.InRange((follower.Position - Runner.Position).magnitude, 13, 21);
+            Assert.InRange((follower.Position - Runner.Position).magnitude, 17, 25);
             Assert.Contains(follower.GetComponent<FollowerSprite>().body.color, outfits);
         }
         var line = "";
