@@ -61,13 +61,12 @@ public static class Scene
         return new SoundLibrary.Sound { clip = Clip(name, seconds) };
     }
 
-    static T Box<T>(GameObject go, float width, float height, bool trigger) where T : Collider2D
+    static void Box(GameObject go, float width, float height, bool trigger)
     {
         var box = go.AddComponent<BoxCollider2D>();
         box.size = new Vector2(width, height);
         box.isTrigger = trigger;
         go.AddComponent<SpriteRenderer>();
-        return box as T;
     }
 
     static Button MakeButton(string name, Transform parent, string text, float x = 0, float y = 0)
@@ -278,7 +277,7 @@ public static class Scene
     static GameObject Wall(string name, Transform parent, float x, float y, float width, float height)
     {
         var go = Make(name, parent, x, y, Layers.Environment);
-        Box<BoxCollider2D>(go, width, height, false);
+        Box(go, width, height, false);
         return go;
     }
 
@@ -359,7 +358,7 @@ public static class Scene
         Lane("LaneNorth", spawner.transform, 32, -20, 1, 200, Car.Direction.North);
         Lane("LaneSouth", spawner.transform, 28, -20, 1, 200, Car.Direction.South);
         var crossing = Make("Intersection", null, 30, 20, Layers.Road);
-        Box<BoxCollider2D>(crossing, 8, 8, true);
+        Box(crossing, 8, 8, true);
         var intersection = crossing.AddComponent<TrafficIntersection>();
         intersection.north = intersection.south = intersection.east = intersection.west = true;
 
@@ -379,7 +378,7 @@ public static class Scene
     {
         var go = Make("Car", _prefabs, 0, 0, Layers.Car);
         go.AddComponent<Rigidbody2D>().isKinematic = true;
-        Box<BoxCollider2D>(go, 2, 4, true);
+        Box(go, 2, 4, true);
         var car = go.AddComponent<Car>();
         car.speed = 8;
         car.exhaust = Make("Exhaust", go.transform, 0, -2).AddComponent<ParticleSystem>();
@@ -433,7 +432,7 @@ public static class Scene
         behaviour.barkInterval = 2;
 
         var pond = Make("Pond", null, PondPosition.x, PondPosition.y);
-        Box<BoxCollider2D>(pond, 8, 6, true);
+        Box(pond, 8, 6, true);
         var drown = pond.AddComponent<KillOnContact>();
         drown.killType = KillType.Drowning;
         drown.killableLayers = new[] { Killable(Layers.Player, "Splash"), Killable(Layers.Follower, "Splash") };
@@ -445,7 +444,7 @@ public static class Scene
         loop.audioSource.clip = Clip("Ducks");
 
         var hole = Make("Hole", null, HolePosition.x, HolePosition.y);
-        Box<BoxCollider2D>(hole, 3, 3, true);
+        Box(hole, 3, 3, true);
         var fall = hole.AddComponent<KillOnContact>();
         fall.killType = KillType.Hole;
         fall.killableLayers = new[] { Killable(Layers.Player, "Fall"), Killable(Layers.Follower, "Fall") };
