@@ -156,6 +156,16 @@ public class UIComponentTests : SceneTest
     }
 
     [Fact]
+    public void LikeAnimGoesAtItsAnimationsEnd()
+    {
+        var like = Make<LikeAnim>();
+        like.SendMessage("AnimationComplete");
+        Assert.True(like != null);
+        Frames(1);
+        Assert.True(like == null);
+    }
+
+    [Fact]
     public void ButtonSwapsPressedStateAndIgnoresEventsWhenTurnedOff()
     {
         var button = Make<Button>(b => { b.normal = new GameObject("Normal"); b.pressed = new GameObject("Pressed"); });
