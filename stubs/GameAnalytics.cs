@@ -19,7 +19,7 @@ public static class GA
 
 public static class GA_Submit
 {
-    public enum CategoryType { GA_User, GA_Event, GA_Log, GA_Purchase, GA_Error }
+    public enum CategoryType { GA_User, GA_Event, GA_Log, GA_Purchase }
 
     public static Dictionary<CategoryType, string> Categories = new Dictionary<CategoryType, string>
     {
@@ -27,7 +27,6 @@ public static class GA_Submit
         { CategoryType.GA_Event, "design" },
         { CategoryType.GA_Log, "quality" },
         { CategoryType.GA_Purchase, "business" },
-        { CategoryType.GA_Error, "error" },
     };
 
     public struct Item
@@ -40,17 +39,14 @@ public static class GA_Submit
 
 public static class GA_ServerFieldTypes
 {
-    public enum FieldType { UserID, SessionID, EventID, Currency, Amount, Level, Value }
+    public enum FieldType { EventID, Currency, Amount, Level }
 
     public static Dictionary<FieldType, string> Fields = new Dictionary<FieldType, string>
     {
-        { FieldType.UserID, "user_id" },
-        { FieldType.SessionID, "session_id" },
         { FieldType.EventID, "event_id" },
         { FieldType.Currency, "currency" },
         { FieldType.Amount, "amount" },
         { FieldType.Level, "area" },
-        { FieldType.Value, "value" },
     };
 }
 
@@ -67,9 +63,9 @@ public static class GA_Queue
 
 public static class GA_AdSupport
 {
-    public enum GAEventType { Custom, Start, Complete }
+    public enum GAEventType { Custom }
 
-    public enum GAEventCat { Business, Design, Quality, User }
+    public enum GAEventCat { Business }
 
     // No ad service: does nothing.
     public static void ShowAdStatic(GAEventType eventType, GAEventCat eventCat, string eventName)
