@@ -23,8 +23,11 @@ public static class Program
     // Off in the tests, which step frames as fast as they can.
     public static bool paced = true;
 
-    public static void Main()
+    // One optional argument, invincibility, builds the scene with invincibility pickups in place of
+    // the energy ones.
+    public static void Main(string[] args)
     {
+        Scene.invincibility = args.Contains("invincibility");
         Console.WriteLine(Start());
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -141,9 +144,9 @@ public static class Program
             .Where(t => t.name != "Shadow" && !string.IsNullOrEmpty(t.text) && !buttons.Any(b => t.transform.parent == b.transform))
             .Select(t => t.name + "=" + t.text);
         var modals = UnityEngine.Object.FindObjectsOfType<ModalClops>().Select(m => m.name);
-        var line = string.Format("[{0:F1}s] {1} | buttons: {2} | modals: {3} | runner {4} {5}", Time.time,
+        var line = string.Format("[{0:F1}s] {1} | buttons: {2} | modals: {3} | runner {4} {5}{6}", Time.time,
             string.Join(" ", texts), string.Join(", ", buttons.Select(b => b.name)), string.Join(", ", modals.DefaultIfEmpty("none")),
-            game.player.Position, game.player.isDead ? "dead" : "alive");
+            game.player.Position, game.player.isDead ? "dead" : "alive", game.player.IsInvincible ? " invincible" : "");
         if (game.IsActive)
         {
             var followers = UnityEngine.Object.FindObjectsOfType<Follower>().Select(f => f.Position - game.player.Position).OrderBy(d => d.magnitude);

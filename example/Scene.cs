@@ -14,6 +14,9 @@ public static class Scene
     public static readonly Vector3 HolePosition = new Vector3(-30, -60, 0);
     public static readonly Vector3 DogPosition = new Vector3(-15, 10, 0);
 
+    // The two pickups share the Collectable layer, so the scene holds one or the other.
+    public static bool invincibility;
+
     static Transform _prefabs;
     static Dictionary<SoundType, AudioClip> _clips;
 
@@ -299,7 +302,7 @@ public static class Scene
         game.followerSpawner = BuildFollowerSpawner();
         game.carSpawner = BuildCarSpawner();
         BuildHazards();
-        BuildEnergy();
+        BuildPickups(game);
     }
 
     static Spawner BuildFollowerSpawner()
@@ -450,15 +453,22 @@ public static class Scene
         fall.killableLayers = new[] { Killable(Layers.Player, "Fall"), Killable(Layers.Follower, "Fall") };
     }
 
-    static void BuildEnergy()
+    static void BuildPickups(Game game)
     {
-        var spawner = Make("EnergySpawner").AddComponent<EnergySpawner>();
+        var name = invincibility ? "Star" : "Energy";
+        SafeSpawner spawner;
+        if (invincibility)
+        {
+            game.player.gameObject.AddComponent<Invincibility>();
+            spawner = Make("InvincibilitySpawner").AddComponent<InvincibilitySpawner>();
+        }
+        else spawner = Make("EnergySpawner").AddComponent<EnergySpawner>();
         spawner.spawnRect = new Rect(-70, -110, 140, 180);
         spawner.minDistanceFromPlayer = spawner.minDistanceFromPlayerAtStart = 10;
         spawner.maxDistanceFromPlayer = spawner.maxDistanceFromPlayerAtStart = 25;
-        spawner.prefab = Make("Energy", _prefabs, 0, 0, Layers.Collectable);
+        spawner.prefab = Make(name, _prefabs, 0, 0, Layers.Collectable);
         spawner.prefab.AddComponent<CircleCollider2D>().isTrigger = true;
-        spawner.prefab.AddComponent<EnergyPickup>().amount = 4;
+        if (!invincibility) spawner.prefab.AddComponent<EnergyPickup>().amount = 4;
         spawner.prefab.AddComponent<SpriteRenderer>();
         foreach (var spot in new[] { new Vector2(0, 8), new Vector2(18, -46), new Vector2(-8, -20) })
             UnityEngine.Object.Instantiate(spawner.prefab, spot, Quaternion.identity);

@@ -23,6 +23,9 @@ public static class AppController {
                 OnApplicationResume();
             }
 
+        } else {
+
+            RatePrompt.OnApplicationPause();
         }
     }
 
@@ -36,6 +39,8 @@ public static class AppController {
     }
 
     private static void OnApplicationResume() {
+
+        RatePrompt.OnApplicationResume();
 
         // The fetch result is ignored here.
         RemoteConfig.Instance.Fetch((result) => {

@@ -21,8 +21,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
 
         public static implicit operator int(ObscuredInt value) => value._hidden ^ value._key;
-
-        public override string ToString() => ((int)this).ToString();
     }
 
     // A float whose bits are kept XOR'd with its own random key; default(ObscuredFloat) reads as 0.
@@ -40,8 +38,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredFloat(float value) => new ObscuredFloat(value);
 
         public static implicit operator float(ObscuredFloat value) => BitConverter.Int32BitsToSingle(value._hidden ^ value._key);
-
-        public override string ToString() => ((float)this).ToString();
     }
 
     // Values are stored through PlayerPrefs as invariant-culture strings under the same key.
@@ -49,7 +45,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     {
         public static bool HasKey(string key) => PlayerPrefs.HasKey(key);
 
-        public static int GetInt(string key, int defaultValue = 0)
+        public static int GetInt(string key, int defaultValue)
         {
             int value;
             return int.TryParse(GetString(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
@@ -57,7 +53,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static void SetInt(string key, int value) => SetString(key, value.ToString(CultureInfo.InvariantCulture));
 
-        public static float GetFloat(string key, float defaultValue = 0)
+        public static float GetFloat(string key, float defaultValue)
         {
             float value;
             return float.TryParse(GetString(key), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;

@@ -21,12 +21,13 @@ public static class GA_Submit
 {
     public enum CategoryType { GA_User, GA_Event, GA_Log, GA_Purchase }
 
+    // GA_Archive reads only the keys.
     public static Dictionary<CategoryType, string> Categories = new Dictionary<CategoryType, string>
     {
-        { CategoryType.GA_User, "user" },
-        { CategoryType.GA_Event, "design" },
-        { CategoryType.GA_Log, "quality" },
-        { CategoryType.GA_Purchase, "business" },
+        { CategoryType.GA_User, null },
+        { CategoryType.GA_Event, null },
+        { CategoryType.GA_Log, null },
+        { CategoryType.GA_Purchase, null },
     };
 
     public struct Item

@@ -258,11 +258,11 @@ public class GoTweenConfig
 
     public GoTweenConfig position(Vector3 endValue, bool isRelative = false) => add("position", false, endValue, isRelative);
 
-    public GoTweenConfig localPosition(Vector3 endValue, bool isRelative = false) => add("localPosition", false, endValue, isRelative);
+    public GoTweenConfig localPosition(Vector3 endValue, bool isRelative) => add("localPosition", false, endValue, isRelative);
 
     public GoTweenConfig scale(Vector3 endValue, bool isRelative = false) => add("localScale", false, endValue, isRelative);
 
-    public GoTweenConfig localEulerAngles(Vector3 endValue, bool isRelative = false) => add("localEulerAngles", false, endValue, isRelative);
+    public GoTweenConfig localEulerAngles(Vector3 endValue, bool isRelative) => add("localEulerAngles", false, endValue, isRelative);
 
     public GoTweenConfig setEaseType(GoEaseType easeType)
     {
@@ -277,7 +277,7 @@ public class GoTweenConfig
     }
 
     // -1 loops until the tween is destroyed.
-    public GoTweenConfig setIterations(int iterations, GoLoopType loopType = GoLoopType.RestartFromBeginning)
+    public GoTweenConfig setIterations(int iterations, GoLoopType loopType)
     {
         this.iterations = iterations;
         this.loopType = loopType;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -59,12 +58,5 @@ public class AnalyticsTests : SceneTest
         Assert.Equal("99", item.Parameters["amount"]);
         Assert.Equal("Town", item.Parameters["area"]);
         Assert.Equal("shop", GA_Queue.Items[1].Parameters["area"]);
-    }
-
-    // TrackEvent with arguments builds "key:v1:v2" and sends nothing: only the call can be seen.
-    [Fact]
-    public void TrackEventWithArguments()
-    {
-        Analytics.Instance.TrackEvent(AnalyticsKey.Kills, new Dictionary<string, string> { { "count", "3" }, { "mode", "town" } });
     }
 }

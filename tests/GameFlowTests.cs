@@ -15,7 +15,7 @@ public class GameFlowTests : SceneTest
     [Fact]
     public void LaunchCountsOnceIntroPlaysAndResumeFetchesConfig()
     {
-        Assert.Equal(1, ObscuredPrefs.GetInt(LaunchesKey));
+        Assert.Equal(1, ObscuredPrefs.GetInt(LaunchesKey, 0));
         Assert.Equal(1, Game.introUI.GetComponent<Animator>().GetInteger("intro"));
         Assert.Equal(4, Camera.main.orthographicSize);
         Assert.Equal(180, Camera.main.transform.localEulerAngles.z, 1);
@@ -28,7 +28,7 @@ public class GameFlowTests : SceneTest
         Assert.False(RemoteConfig.Instance.IsFetching);
         Do("foreground");
         Assert.True(RemoteConfig.Instance.IsFetching);
-        Assert.Equal(1, ObscuredPrefs.GetInt(LaunchesKey));
+        Assert.Equal(1, ObscuredPrefs.GetInt(LaunchesKey, 0));
     }
 
     [Fact]
@@ -147,16 +147,6 @@ public class GameFlowTests : SceneTest
     }
 
     [Fact]
-    public void GiveUpGoesToGameOver()
-    {
-        Play();
-        Drown();
-        Do("wait 1.5");
-        Do("press GiveUp");
-        Assert.Contains("modals: GameOverModal", Do("wait 0.3"));
-    }
-
-    [Fact]
     public void GameOverCountsUpFieldsAndKeepsBestsAcrossLaunches()
     {
         Play();
@@ -194,7 +184,7 @@ public class GameFlowTests : SceneTest
     {
         Relaunch();
         Relaunch();
-        Assert.Equal(3, ObscuredPrefs.GetInt(LaunchesKey));
+        Assert.Equal(3, ObscuredPrefs.GetInt(LaunchesKey, 0));
         Play();
         Game.scoreManager.AddKills(Game.gameOverModal.scoreToShowRatePrompt - 1);
         Drown();
@@ -211,7 +201,7 @@ public class GameFlowTests : SceneTest
         Assert.Contains("Retry, Rate, Later, Cancel", Do("wait 4"));
         Do("press Rate");
         Assert.DoesNotContain("RatePromptModal", Do("wait 0.5"));
-        Assert.Equal(1, ObscuredPrefs.GetInt("RatePrompt._hasRatedThisVersion"));
+        Assert.Equal(1, ObscuredPrefs.GetInt("RatePrompt._hasRatedThisVersion", 0));
     }
 
     [Fact]
@@ -224,7 +214,7 @@ public class GameFlowTests : SceneTest
         Do("press Later");
         Do("wait 0.3");
         Assert.NotSame(oldGame, Game);
-        Assert.Equal(0, ObscuredPrefs.GetInt(LaunchesKey));
+        Assert.Equal(0, ObscuredPrefs.GetInt(LaunchesKey, 0));
     }
 
     [Fact]

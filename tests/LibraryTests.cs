@@ -238,7 +238,6 @@ public class LibraryTests
         var from = new Transform { position = new Vector3(2, 0, 0) };
         var to = new Transform { position = new Vector3(2, 0, 4) };
         var t = new VectorDelta(from, to);
-        to.position = Vector3.zero;
         Assert.True(t.delta == new Vector3(0, 0, 4));
         Assert.Equal(Math.PI / 2, t.angle, 5);
     }

@@ -8,7 +8,7 @@ public class RatePromptTests : SceneTest
 {
     const string DateKey = "RatePrompt._updateOrLastPromptDate", LaunchesKey = "RatePrompt._launchesSinceUpdateOrLastPrompt";
 
-    static int Launches { get { return ObscuredPrefs.GetInt(LaunchesKey); } }
+    static int Launches { get { return ObscuredPrefs.GetInt(LaunchesKey, 0); } }
 
     static bool Prompted()
     {
@@ -57,18 +57,23 @@ public class RatePromptTests : SceneTest
         Assert.False(Prompted());
     }
 
+    // Through the app's own pause and resume, as the example's background and foreground send them.
     [Fact]
     public void ResumeAfterFiveMinutesCountsALaunch()
     {
-        RatePrompt.OnApplicationPause();
+        SetStatic(typeof(RemoteConfig), "URL", "http://127.0.0.1:9/");
+        Do("background");
         PausedMinutesAgo(4.9);
-        RatePrompt.OnApplicationResume();
-        RatePrompt.OnApplicationPause(); // saves
+        Do("foreground");
+        Do("background"); // saves
         Assert.Equal(1, Launches);
         PausedMinutesAgo(5.1);
-        RatePrompt.OnApplicationResume();
+        Do("foreground");
         Assert.False(Prompted());
-        RatePrompt.OnApplicationResume();
+        Do("background");
+        Assert.Equal(2, Launches);
+        PausedMinutesAgo(5.1);
+        Do("foreground");
         Assert.True(Prompted());
     }
 

@@ -23,6 +23,7 @@ public abstract class SceneTest
         SetStatic(typeof(Game), "HasShownTut", false);
         UnityEngine.Random.InitState(7);
         Program.paced = false;
+        Scene.invincibility = false;
         if (build) Program.Start();
     }
 

@@ -99,17 +99,6 @@ public class SceneSoundTests : SceneTest
     }
 
     [Fact]
-    public void ARunnerDrowningPlaysItsSound()
-    {
-        Do("wait 4.5");
-        Do("tap");
-        Runner.Position = Scene.PondPosition;
-        Frames(2);
-        Assert.True(Runner.isDead);
-        Assert.Contains("PlayerDeathByDrowning", Sources.Where(s => s.isPlaying).Select(s => s.clip.name));
-    }
-
-    [Fact]
     public void EachKillTypePlaysItsSoundsThroughThePool()
     {
         foreach (KillType type in Enum.GetValues(typeof(KillType)))

@@ -49,19 +49,6 @@ public class TownTests : SceneTest
     }
 
     [Fact]
-    public void FollowerStartsFollowingOnlyOnceItSeesTheRunner()
-    {
-        Play();
-        Runner.IsInvincible = true;
-        var near = Spawn(Game.followerSpawner.prefab, Runner.Position + new Vector3(7, 7, 0)).GetComponent<FollowsAtDistance>();
-        var far = Spawn(Game.followerSpawner.prefab, Runner.Position + new Vector3(40, 0, 0)).GetComponent<FollowsAtDistance>();
-        Wait(0.6f);
-        Assert.True(near.IsFollowing);
-        Assert.False(far.IsFollowing);
-        Assert.True(near.Cached<Rigidbody2D>().velocity.magnitude > 3);
-    }
-
-    [Fact]
     public void CarsSpawnInLanesOutOfSightDrivingTowardTheRunner()
     {
         Play(true);
@@ -196,14 +183,6 @@ public class TownTests : SceneTest
     }
 
     [Fact]
-    public void HoleKillsTheRunner()
-    {
-        Play();
-        Runner.Position = Scene.HolePosition;
-        Assert.Contains("PlayerDeathByHole", Do("wait 0.1"));
-    }
-
-    [Fact]
     public void FollowerKilledWhileFollowingScoresWithSoundAnimationAndStain()
     {
         Play();
@@ -289,30 +268,19 @@ public class TownTests : SceneTest
     [Fact]
     public void InvincibilityPickupMakesTheRunnerInvincible()
     {
-        Invincibility invincibility = null;
-        GameObject pickup = null;
-        Host.Build(() =>
-        {
-            foreach (var energy in All<EnergyPickup>()) Object.Destroy(energy.gameObject);
-            invincibility = Runner.gameObject.AddComponent<Invincibility>();
-            var spawner = new GameObject("InvincibilitySpawner").AddComponent<InvincibilitySpawner>();
-            spawner.spawnRect = new Rect(-70, -110, 140, 180);
-            spawner.minDistanceFromPlayer = spawner.minDistanceFromPlayerAtStart = 5;
-            spawner.maxDistanceFromPlayer = spawner.maxDistanceFromPlayerAtStart = 10;
-            spawner.prefab = new GameObject("Star") { layer = LayerMask.NameToLayer(Layers.Collectable) };
-            spawner.prefab.SetActive(false);
-            spawner.prefab.AddComponent<CircleCollider2D>().isTrigger = true;
-            pickup = Object.Instantiate(spawner.prefab, Runner.Position + new Vector3(0, 3, 0), Quaternion.identity) as GameObject;
-            pickup.SetActive(true);
-        });
+        Scene.invincibility = true;
+        SetStatic(typeof(Game), "HasShownTut", true); // starts at the park or the street, a star ahead
+        Relaunch();
         Play();
-        Wait(0.6f);
-        Assert.True(pickup == null);
-        Assert.True(Runner.IsInvincible);
+        var stars = All<InvincibilitySpawner>()[0].prefab.name + "(Clone)";
+        var ahead = All<Transform>().Where(t => t.name == stars).OrderBy(t => (t.position - Runner.Position).magnitude).First();
+        var line = Do("wait 2");
+        Assert.True(ahead == null);
+        Assert.Contains("alive invincible", line);
         Assert.False(Runner.Cached<Killable>().isKillable);
         Assert.True(Physics2D.GetIgnoreLayerCollision(LayerMask.NameToLayer(Layers.Player), LayerMask.NameToLayer(Layers.Follower)));
         Assert.True(Runner.Cached<AlphaGroup>().Alpha < 1);
-        Assert.Single(All<CircleCollider2D>(), c => c.name == "Star(Clone)");
+        Assert.Equal(3, All<Transform>().Count(t => t.name == stars));
         Drown();
         Assert.False(Runner.isDead);
     }

@@ -159,7 +159,7 @@ public class UIComponentTests : SceneTest
     public void LikeAnimGoesAtItsAnimationsEnd()
     {
         var like = Make<LikeAnim>();
-        like.SendMessage("AnimationComplete");
+        like.gameObject.SendMessage("AnimationComplete");
         Assert.True(like != null);
         Frames(1);
         Assert.True(like == null);

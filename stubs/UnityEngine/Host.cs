@@ -91,7 +91,7 @@ namespace UnityEngine
 
         // Sends a message to every script on every active object, as Unity does with
         // OnApplicationPause.
-        public static void SendToAll(string message, object value = null)
+        public static void SendToAll(string message, object value)
         {
             foreach (var o in objects.ToList()) o.SendMessage(message, value);
         }
@@ -297,7 +297,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name + (map.Count == 0 ? "(Clone)" : "")) { layer = source.layer, tag = source.tag };
+            var copy = new GameObject(source.name + (map.Count == 0 ? "(Clone)" : "")) { layer = source.layer };
             copy.active = source.active;
             map[source] = copy;
             map[source.transform] = copy.transform;

@@ -61,8 +61,6 @@ namespace UnityEngine
             }
         }
 
-        public abstract Bounds bounds { get; }
-
         internal Vector2 Center { get { return transform.position; } }
         internal float Angle { get { return transform.rotation.eulerAngles.z * Mathf.Deg2Rad; } }
 
@@ -86,7 +84,7 @@ namespace UnityEngine
             }
         }
 
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
@@ -127,8 +125,6 @@ namespace UnityEngine
             }
         }
 
-        public override Bounds bounds { get { return new Bounds(Center, new Vector3(WorldRadius * 2, WorldRadius * 2, 0)); } }
-
         internal override Vector2 ClosestPoint(Vector2 p)
         {
             var offset = p - Center;
@@ -155,7 +151,7 @@ namespace UnityEngine
         internal static readonly HashSet<int> ignored = new HashSet<int>();
         internal static readonly Dictionary<Tuple<Collider2D, Collider2D>, bool> contacts = new Dictionary<Tuple<Collider2D, Collider2D>, bool>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
             foreach (var key in new[] { layer1 * 32 + layer2, layer2 * 32 + layer1 })
                 if (ignore) ignored.Add(key);
@@ -250,7 +246,7 @@ namespace UnityEngine
 
         static bool InMask(Collider2D c, int layerMask) { return (layerMask & (1 << c.gameObject.layer)) != 0; }
 
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = ~(1 << 2))
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
         {
             return Colliders().Where(c => InMask(c, layerMask) && (c.ClosestPoint(point) - point).magnitude <= radius).ToArray();
         }
@@ -260,7 +256,7 @@ namespace UnityEngine
             return OverlapCircleAll(point, radius, layerMask).FirstOrDefault();
         }
 
-        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = ~(1 << 2))
+        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask)
         {
             var found = OverlapCircleAll(point, radius, layerMask);
             var count = Math.Min(found.Length, results.Length);
@@ -268,7 +264,7 @@ namespace UnityEngine
             return count;
         }
 
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = ~(1 << 2))
+        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask)
         {
             var center = (pointA + pointB) / 2;
             var half = new Vector2(Mathf.Abs(pointA.x - pointB.x) / 2, Mathf.Abs(pointA.y - pointB.y) / 2);

@@ -62,15 +62,12 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
-        string _state;
 
-        public void SetFloat(string name, float value) { _floats[name] = value; }
-        public float GetFloat(string name) { float v; return _floats.TryGetValue(name, out v) ? v : 0; }
+        public void SetFloat(string name, float value) { }
         public void SetInteger(string name, int value) { _ints[name] = value; }
         public int GetInteger(string name) { int v; return _ints.TryGetValue(name, out v) ? v : 0; }
-        public void Play(string stateName) { _state = stateName; }
+        public void Play(string stateName) { }
     }
 
     public class TextMesh : Component
@@ -98,7 +95,7 @@ namespace UnityEngine
 
         void OnEnable() { _startTime = Time.time; }
 
-        public bool IsAlive(bool withChildren = true) { return loop || Time.time - _startTime < duration; }
+        public bool IsAlive(bool withChildren) { return loop || Time.time - _startTime < duration; }
     }
 
     public static class Gizmos

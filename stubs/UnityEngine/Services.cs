@@ -147,8 +147,6 @@ namespace UnityEngine
         string _text;
         string _error;
 
-        public WWW(string url) : this(url, null, null) { }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
