@@ -37,9 +37,9 @@ public class Audience : MonoBehavclops
 	private void PlayerDiedGameOver()
 	{
 		// The game-over sound waits for the death sound plus 0.5 s so they do not overlap; if no
-		// death sound exists, sound is null here.
+		// death sound exists, sound is null here and it waits 0.5 s.
 		var sound = PlayDiedSound();
-		Delay(sound.clip.length+0.5f, () => {
+		Delay((sound != null ? sound.clip.length : 0f)+0.5f, () => {
 			PlayGameOverSound();
 		});
 	}

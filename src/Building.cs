@@ -79,6 +79,12 @@ public class Building : MonoBehavclops
 			StopCoroutine(_playerProximityCoroutine);
 			_playerProximityCoroutine = null;
 		}
+
+		if (_isPlayingFireSound)
+		{
+			_fireAudio.Stop();
+			_isPlayingFireSound = false;
+		}
 	}
 
 	private void SetupAudioSource()

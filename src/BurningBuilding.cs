@@ -12,8 +12,8 @@ public class BurningBuilding : MonoBehavclops
 
 				// PingPong's arguments give a value between 0 and 0.3, so blue and green swing
 				// between 0.7 and 1 for a flickering tint.
-				color.b = 0.7f + Mathf.PingPong(0.3f, t);
-				color.g = 0.7f + Mathf.PingPong(0.3f, t);
+				color.b = 0.7f + Mathf.PingPong(t, 0.3f);
+				color.g = 0.7f + Mathf.PingPong(t, 0.3f);
 				Cached<SpriteRenderer>().color = color;
 			});
 		});

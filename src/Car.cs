@@ -51,6 +51,7 @@ public class Car : MonoBehavclops
 	public void Reset()
 	{
 		_currentLane = null;
+		_turnAtLane = null;
 		Cached<Rigidbody2D>().velocity = Vector2.zero;
 		LocalEulerAngles = new Vector3(0f, 0f, GetRotationForDirection());
 		_isStoppedForCar = false;

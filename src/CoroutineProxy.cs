@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 public class CoroutineProxy : AutoInstantiatingSingleton<CoroutineProxy>
 {
-	public void DoDelay(float seconds, System.Action action)
+	public Coroutine DoDelay(float seconds, System.Action action)
 	{
-		StartCoroutine(DelayRoutine(seconds, action));
+		return StartCoroutine(DelayRoutine(seconds, action));
 	}
 
 	private IEnumerator DelayRoutine(float seconds, System.Action action)

@@ -11,6 +11,8 @@ public class DestroyAtDisanceFromPlayer : MonoBehavclops {
     //Faster version of the above for distance.sqrMagnitude comparison
     private float _sqrDistance;
 
+    private Coroutine _checkForDestroyCoroutine;
+
     public void Start() {
         // Squared once so each check compares squares without a square root; a distance of 30
         // gives 900.
@@ -18,11 +20,11 @@ public class DestroyAtDisanceFromPlayer : MonoBehavclops {
     }
 
     public void OnEnable() {
-        StartCoroutine(CheckForDestroy());
+        _checkForDestroyCoroutine = StartCoroutine(CheckForDestroy());
     }
 
     public void OnDisable() {
-        StopCoroutine(CheckForDestroy());
+        StopCoroutine(_checkForDestroyCoroutine);
     }
 
     private IEnumerator CheckForDestroy() {

@@ -86,8 +86,10 @@ public class Dog : MonoBehavclops {
 
         _closeFollowers = new Collider2D[5];
 
-        // Starts disabled so the first Decide call moves the dog into a state.
+        // Starts wandering, with following disabled, so the first Decide call moves the dog into a
+        // state, even the one it chased in before it was disabled.
         Cached<RigidbodyFollow>().enabled = false;
+        CurrentState = State.Wander;
         
         _checkPlayerCoroutine = StartCoroutine(CheckForPlayer());
         _checkFollowerCoroutine = StartCoroutine(CheckForFollower());

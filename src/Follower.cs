@@ -29,8 +29,8 @@ public class Follower : ActorBase {
     }
 
     /// <summary>
-    /// Restores everything SetOnFire turned off, so a respawned follower comes back able to follow
-    /// and collide.
+    /// Restores everything SetOnFire and Tackle turned off, so a respawned follower comes back able
+    /// to follow, collide and tackle.
     /// </summary>
     public void OnDisable() {
 
@@ -38,6 +38,8 @@ public class Follower : ActorBase {
         
         Cached<FollowsAtDistance>().enabled = true;
         Cached<RigidbodyFollow>().enabled = true;
+        Cached<Rigidbody2D>().isKinematic = false;
+        _hasTackled = false;
 
         //Re-Enable this collider (Turned off in the SetOnFire() method)
         Cached<CircleCollider2D>().enabled = true;
@@ -73,7 +75,7 @@ public class Follower : ActorBase {
             return;
         }
         
-        // A follower tackles once; it is despawned two seconds later.
+        // A follower tackles once a spawn; it is despawned two seconds later.
         if (_hasTackled) return;
 
         var delta = new VectorDelta(Position, Game.Instance.player.Position);

@@ -84,7 +84,9 @@ public class GA_Archive
                     {
                         // Each line's JSON must be an array of objects. Every object becomes one
                         // item.
-                        ArrayList pars = (ArrayList)GA_MiniJSON.JsonDecode(parsJson);
+                        // A line that is not such an array, as after an interrupted write, gives no
+                        // items.
+                        ArrayList pars = GA_MiniJSON.JsonDecode(parsJson) as ArrayList ?? new ArrayList();
                         foreach (Hashtable pHash in pars)
                         {
                             GA_Submit.Item item;

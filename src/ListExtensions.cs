@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 
 public static class ListExtensions {
+  // One generator for every shuffle, since generators made in the same tick share a seed.
+  private static Random rng = new Random();
+
   /// <summary>
   /// Removes one occurrence per entry, so duplicates in objectsToRemove remove that many copies.
   /// </summary>
@@ -17,7 +20,6 @@ public static class ListExtensions {
   /// Fisher-Yates: each pass swaps slot n with a random slot in 0..n.
   /// </summary>
   public static void Shuffle<T>(this List<T> list) {  
-    Random rng = new Random();  
     int n = list.Count;  
     while (n > 1) {  
         n--;  

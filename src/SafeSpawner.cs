@@ -71,7 +71,7 @@ public class SafeSpawner : Spawner {
   public void OnDrawGizmosSelected() {
     Gizmos.color = Color.blue;
     Gizmos.DrawWireCube(spawnRect.center, spawnRect.size);
-    Gizmos.DrawWireSphere(Position, minDistanceFromPlayer * 2);
-    Gizmos.DrawWireSphere(Position, maxDistanceFromPlayer * 2);
+    Gizmos.DrawWireSphere(Position, minDistanceFromPlayer);
+    Gizmos.DrawWireSphere(Position, maxDistanceFromPlayer);
   }
 }

@@ -13,6 +13,6 @@ public class ScreenSizeSprite : MonoBehavclops {
     private void SetSpriteSize() {
         float orthographic = cam.orthographicSize*2.0f;
 
-        this.Cached<Transform>().localScale = new Vector2(Camera.main.aspect * orthographic, orthographic);
+        this.Cached<Transform>().localScale = new Vector2(cam.aspect * orthographic, orthographic);
     }
 }

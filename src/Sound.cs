@@ -154,8 +154,14 @@ public class Sound
 		_source.loop     = Loop;
 		_source.Play();
 
-		// AudioSource raises no event when a clip ends, so this timer raises DidStop after Length
-		// seconds.
+		// A play that is cut short by this one leaves its timer behind unless it is stopped here.
+		if (_timer != null)
+		{
+			CoroutineProxy.Instance.StopCoroutine(_timer);
+		}
+
+		// AudioSource raises no event when a clip ends, so this timer raises DidStop once the
+		// source stops playing, at the earliest after Length seconds.
 		_timer = CoroutineProxy.Instance.StartCoroutine(PlayTimer());
 	}
 
@@ -204,6 +210,9 @@ public class Sound
 	private IEnumerator PlayTimer()
 	{
 		yield return new WaitForSeconds(Length);
+
+		// A loop, or a pitch below 1, plays on past Length.
+		while (_source != null && _source.isPlaying) { yield return null; }
 
 		// A null source means Stop already ran and raised DidStop, so it is not raised twice.
 		if (_source == null) { yield break; }

@@ -19,6 +19,8 @@ public static class UnityURLClient
         public bool retryOnTimeout;
         // A boolean to make sure we don't retry repeatedly;
         private bool _didRetry;
+        // The running send's timer, cancelled when the next send starts its own.
+        private Coroutine _timer;
         
         // The URlRequest object that contains the details of this request
         private URLRequest _urlRequest;
@@ -50,6 +52,7 @@ public static class UnityURLClient
             // late result is dropped.
             if (_hasTimedOut || _hasCompleted)
             {
+                www.Dispose();
                 yield break;
             }
             
@@ -63,7 +66,10 @@ public static class UnityURLClient
             {
                 // There was an error from the URL, check if we should retry first;
                 if (Retry())
+                {
+                    www.Dispose();
                     yield break;
+                }
             }
             else
             {
@@ -135,9 +141,11 @@ public static class UnityURLClient
         
         private void StartTimeout()
         {       
-            // This timer is never cancelled. Each Send starts a new one, and the _hasCompleted
+            // Each Send cancels the previous send's timer and starts a new one; the _hasCompleted
             // flag is what stops it once a response arrives.
-            AutoInstantiatingSingleton<CoroutineProxy>.Instance.DoDelay(URLClient.timeout, delegate()
+            if (_timer != null)
+                AutoInstantiatingSingleton<CoroutineProxy>.Instance.StopCoroutine(_timer);
+            _timer = AutoInstantiatingSingleton<CoroutineProxy>.Instance.DoDelay(URLClient.timeout, delegate()
             {
                 // Shoudn't ever be true...but just in case the waitforsecond delay didn't cancel before the request completed.
                 if (_hasCompleted)

@@ -62,7 +62,7 @@ public class Zone : MonoBehavclops
 		}
 		else if (shape == Shape.Circle)
 		{
-			Gizmos.DrawWireSphere(Position, LossyScale.x * 0.5f);
+			Gizmos.DrawWireSphere(Position, LossyScale.x);
 		}
 	}
 }

@@ -47,7 +47,10 @@ public class GameFlowTests : SceneTest
         Do("wait 3");
         Do("drag 0 300 0.5");
         Assert.False(Game.hud.gameObject.activeSelf);
+        var completions = 0;
+        Game.tut.DidComplete += () => completions++;
         Do("wait 4");
+        Assert.Equal(1, completions);
         Assert.True(Game.hud.gameObject.activeSelf);
         Assert.False(Game.tut.gameObject.activeSelf);
         Assert.Equal(6, Runner.normalSpeed);
@@ -142,8 +145,14 @@ public class GameFlowTests : SceneTest
         Do("wait 3");
         Assert.False(Runner.IsInvincible);
         Assert.InRange(Game.GameTime, time + 3, time + 3.1f);
+
+        // With no crowd reaction for a short run, the boo still follows half a second later.
+        var library = Game.audio.soundLibrary;
+        library.libraries = library.libraries.Where(l => l.type != SoundType.AudienceGameOverAww).ToArray();
         Drown();
-        Assert.Contains("modals: GameOverModal", Do("wait 1.5"));
+        line = Do("wait 1.5");
+        Assert.Contains("modals: GameOverModal", line);
+        Assert.Contains("AudienceGameOverBoo", line);
     }
 
     [Fact]

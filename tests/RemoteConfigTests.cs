@@ -14,7 +14,7 @@ public class RemoteConfigTests : SceneTest, IDisposable
     readonly object _url = typeof(RemoteConfig).GetField("URL", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
     readonly float _timeout = URLClient.timeout;
 
-    public RemoteConfigTests() : base(false) { SetStatic(typeof(RemoteConfig), "instance", null); }
+    public RemoteConfigTests() : base(false) { }
     public void Dispose() { SetStatic(typeof(RemoteConfig), "URL", _url); URLClient.timeout = _timeout; }
 
     // Serves RemoteConfig's URL on a free loopback port; answer gets the n-th request and may leave it unanswered.
@@ -132,6 +132,28 @@ public class RemoteConfigTests : SceneTest, IDisposable
             Frames(31);
             Assert.Equal(new[] { NetworkResult.Timeout }, results);
             Assert.Equal(2, server.requests);
+        }
+    }
+
+    [Fact]
+    public void ErrorJustBeforeTimeoutGivesTheRetryItsOwnTime()
+    {
+        URLClient.timeout = 0.5f;
+        var first = new TaskCompletionSource();
+        var second = new TaskCompletionSource();
+        using (var server = new Server((n, r) => (n == 1 ? first.Task : second.Task).ContinueWith(t => Reply(r, "{}", n == 1 ? 500 : 200))))
+        {
+            var results = Start();
+            Until(() => server.requests == 1);
+            Frames(24);
+            first.SetResult();
+            Until(() => server.requests == 2); // the error answer sends the retry at 0.4 s
+            Frames(12); // past the first send's 0.5 s
+            Assert.Empty(results);
+            second.SetResult();
+            Until(() => results.Count > 0);
+            Frames(60);
+            Assert.Equal(new[] { NetworkResult.Success }, results);
         }
     }
 

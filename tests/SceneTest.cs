@@ -21,6 +21,7 @@ public abstract class SceneTest
         SetStatic(typeof(AppController), "_hasLaunched", false);
         AppController.hasSeenIntro = false;
         SetStatic(typeof(Game), "HasShownTut", false);
+        SetStatic(typeof(RemoteConfig), "instance", null); // no fetch left over from another test
         UnityEngine.Random.InitState(7);
         Program.paced = false;
         Scene.invincibility = false;

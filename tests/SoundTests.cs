@@ -77,6 +77,19 @@ public class SoundTests : SceneTest
         Assert.False(sound.IsPlaying);
         sound.Stop();
         Assert.Equal(2, _stops.Count);
+
+        // Played again while playing, it plays its full length; a loop plays on until stopped.
+        sound.Play(source);
+        Frames(15);
+        sound.Play(source);
+        Frames(20);
+        Assert.True(sound.IsPlaying);
+        sound.Loop = true;
+        Frames(60);
+        Assert.True(sound.IsPlaying);
+        Assert.Equal(2, _stops.Count);
+        sound.Stop();
+        Assert.Equal(3, _stops.Count);
     }
 }
 

@@ -45,7 +45,16 @@ public class TownTests : SceneTest
         var line = "";
         for (var i = 0; i < 100 && !Runner.isDead; i++) line += Do("wait 0.1");
         Assert.Contains("PlayerDeathByFollowerThud", line);
-        Assert.Contains(All<Follower>(), f => f.Cached<Rigidbody2D>().isKinematic);
+        var tacklers = All<Follower>().Where(f => f.Cached<Rigidbody2D>().isKinematic).ToList();
+        Assert.NotEmpty(tacklers);
+
+        // A tackler comes back from the pool moving freely, and tackles again.
+        Wait(2.1f);
+        var reused = Spawn(Game.followerSpawner.prefab, Runner.Position + new Vector3(1, 0, 0)).GetComponent<Follower>();
+        Assert.Contains(reused, tacklers);
+        Assert.False(reused.Cached<Rigidbody2D>().isKinematic);
+        Frames(1);
+        Assert.True(reused.Cached<Rigidbody2D>().isKinematic);
     }
 
     [Fact]
@@ -159,6 +168,11 @@ public class TownTests : SceneTest
             if (building.Cached<SpriteRenderer>().color.b < tint) tint = building.Cached<SpriteRenderer>().color.b;
         Assert.InRange(tint, 0.7f, 0.9f);
         Assert.True(building.GetComponent<AudioSource>().isPlaying);
+        building.TurnOffFire();
+        Assert.False(building.GetComponent<AudioSource>().isPlaying);
+        building.TurnOnFire();
+        Wait(0.1f);
+        Assert.True(building.GetComponent<AudioSource>().isPlaying);
         Runner.Position = building.Position + new Vector3(0, -30, 0);
         Wait(0.5f);
         Assert.False(building.GetComponent<AudioSource>().isPlaying);
@@ -179,6 +193,10 @@ public class TownTests : SceneTest
         Wait(0.6f);
         Assert.Equal(Runner.transform, dog.Cached<RigidbodyFollow>().target);
         Assert.Equal("Bark", dog.Cached<AudioSource>().clip.name);
+        dog.gameObject.SetActive(false); // back from the pool, it takes up the chase again
+        dog.gameObject.SetActive(true);
+        Wait(0.6f);
+        Assert.True(dog.Cached<RigidbodyFollow>().enabled);
         Assert.Contains("PlayerDeathByDog", Do("wait 6"));
     }
 
