@@ -39,7 +39,7 @@ public static class UnityURLClient
             _hasCompleted = false;
             _hasTimedOut = false;
             StartTimeout();
-            AutoInstantiatingSingleton<CoroutineProxy>.Instance.StartCoroutine(MakeRequest());
+            CoroutineProxy.Instance.StartCoroutine(MakeRequest());
         }
         
         private IEnumerator MakeRequest()
@@ -144,8 +144,8 @@ public static class UnityURLClient
             // Each Send cancels the previous send's timer and starts a new one; the _hasCompleted
             // flag is what stops it once a response arrives.
             if (_timer != null)
-                AutoInstantiatingSingleton<CoroutineProxy>.Instance.StopCoroutine(_timer);
-            _timer = AutoInstantiatingSingleton<CoroutineProxy>.Instance.DoDelay(URLClient.timeout, delegate()
+                CoroutineProxy.Instance.StopCoroutine(_timer);
+            _timer = CoroutineProxy.Instance.DoDelay(URLClient.timeout, delegate()
             {
                 // Shoudn't ever be true...but just in case the waitforsecond delay didn't cancel before the request completed.
                 if (_hasCompleted)
@@ -159,7 +159,7 @@ public static class UnityURLClient
                 // arrives.
                 _hasTimedOut = true;
                 
-                URLResponse response = (new URLResponse(_urlRequest.url, null, null, true));
+                URLResponse response = new URLResponse(_urlRequest.url, null, null, true);
                 _completion(response);
             });
         }
