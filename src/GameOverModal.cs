@@ -39,10 +39,10 @@ public class GameOverModal : ModalClops {
 
     bestTimeField.fieldValue = (int) Game.Instance.scoreManager.BestTime;
 
-    killsField.fieldValue = (int) Game.Instance.scoreManager.kills;
+    killsField.fieldValue = Game.Instance.scoreManager.kills;
     killsField.isNewBest = Game.Instance.scoreManager.isNewBestKills;
 
-    bestKillsField.fieldValue = (int) Game.Instance.scoreManager.BestKills;
+    bestKillsField.fieldValue = Game.Instance.scoreManager.BestKills;
   }
 
   protected override void AnimateInComplete() {
