@@ -29,11 +29,11 @@ public class TouchInput : MonoBehavclops {
 
         // Resetting here stops the first drag frame from measuring movement since the previous
         // touch.
-        _lastMousePosition = this.GetMousePosition();
+        _lastMousePosition = GetMousePosition();
     }
 
     public void OnMouseDrag() {
-        var mousePosition = this.GetMousePosition();
+        var mousePosition = GetMousePosition();
         // Drag delta divided by frame time gives a velocity in units per second, damped by
         // directionAttenuation.
         var input = (mousePosition - _lastMousePosition) * directionAttenuation / Time.deltaTime;
@@ -41,13 +41,11 @@ public class TouchInput : MonoBehavclops {
         // Exponential moving average of drag speed, where each frame contributes ten percent.
         smoothedInput = 0.9f * smoothedInput + 0.1f * input.magnitude;
 
-        var smoothing = directionSmooth;
-
         // Starts from the player's current direction so the smoothing continues from where the
         // player is heading.
         direction = Game.Instance.player.Direction;
-        direction.x = Mathf.SmoothDamp(direction.x, input.x, ref this._xDirectionSmoothVelocity, smoothing);
-        direction.y = Mathf.SmoothDamp(direction.y, input.y, ref this._yDirectionSmoothVelocity, smoothing);
+        direction.x = Mathf.SmoothDamp(direction.x, input.x, ref _xDirectionSmoothVelocity, directionSmooth);
+        direction.y = Mathf.SmoothDamp(direction.y, input.y, ref _yDirectionSmoothVelocity, directionSmooth);
 
         Game.Instance.player.Direction = direction;
 
@@ -55,7 +53,6 @@ public class TouchInput : MonoBehavclops {
     }
 
     private Vector2 GetMousePosition() {
-        var actualMousePosition = Input.mousePosition;
-        return actualMousePosition * _unitsPerPixel;
+        return Input.mousePosition * _unitsPerPixel;
     }
 }
