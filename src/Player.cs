@@ -96,9 +96,7 @@ public class Player : ActorBase {
         if (coll.gameObject.layer != LayerMask.NameToLayer(Layers.Environment)) return;
         if (coll.contacts == null || coll.contacts.Length == 0) return;
 
-        var contact1 = coll.contacts[0];
-        
-        var location = contact1.point;
+        var location = coll.contacts[0].point;
 
         // Points from the player centre to the contact, roughly toward the wall.
         var normal = (location - Position.ToVector2()).normalized;
@@ -130,7 +128,7 @@ public class Player : ActorBase {
         
         isDead = true;
 
-        body.gameObject.SetActive(false);
+        body.SetActive(false);
 
         ShowDeathAnimations(layer);
 
