@@ -21,8 +21,8 @@ public class Game : MonoBehavclops {
     /// after launch.
     /// </summary>
     static bool HasShownTut = false;
-    const float TutZ = -98;
-    static Vector3 TutStartPos = new Vector3(2.5f, TutZ, 0);
+    const float TutY = -98;
+    static Vector3 TutStartPos = new Vector3(2.5f, TutY, 0);
     static Vector3 ParkStartPos = new Vector3(18, -54, 0);
     static Vector3 StreetStartPos = Vector3.zero;
 
