@@ -131,35 +131,34 @@ public class NearbyEnergyIndicator : MonoBehavclops {
       angle += Mathf.PI * 2f;
     }
 
-    // Projects the direction onto the padded screen rectangle; x and y here hold swapped roles and
-    // are swapped back when assigning localPosition.
+    // Projects the direction onto the padded screen rectangle.
     float tan = Mathf.Tan(angle);
 
-    float y = 0f;
-    float x = _screenSize.x * 0.5f * tan;
+    float x = 0f;
+    float y = _screenSize.x * 0.5f * tan;
 
     // If the edge hit lies within the short half-extent, the arrow sits on a side given by the
     // angle's half-plane, otherwise on the other pair of edges, with the sign flipped for the far
     // half.
-    if(Mathf.Abs(x) < _screenSize.y * 0.5f) {
+    if(Mathf.Abs(y) < _screenSize.y * 0.5f) {
       if(angle < Mathf.PI * 0.5f || angle > Mathf.PI * 1.5f) {
-        y = _screenSize.x * 0.5f;
+        x = _screenSize.x * 0.5f;
       } else {
-        y = _screenSize.x * -0.5f;
-        x = -x;
+        x = _screenSize.x * -0.5f;
+        y = -y;
       }
     } else {
-      y = _screenSize.y * 0.5f / tan;
+      x = _screenSize.y * 0.5f / tan;
 
       if(angle < Mathf.PI) {
-        x = _screenSize.y * 0.5f;
+        y = _screenSize.y * 0.5f;
       } else {
-        x = _screenSize.y * -0.5f;
-        y = -y;
+        y = _screenSize.y * -0.5f;
+        x = -x;
       }
     }
 
-    indicator.localPosition = new Vector3(y, x, 0f);
+    indicator.localPosition = new Vector3(x, y, 0f);
     // Points the arrow's up axis at the pickup.
     indicator.up = offset.normalized;
   }
