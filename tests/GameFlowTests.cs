@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-3 and 9-13, played through the example's commands on the example's scene.
+/// Launch, start, steering, HUD, death, game over, rate prompt and settings, played through the
+/// example's commands on the example's scene.
 /// </summary>
 public class GameFlowTests : SceneTest
 {

@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 4-8 and 14 in play on the example's scene: followers, traffic, hazards, kills and combos,
-/// pickups and ambient sound.
+/// Followers, traffic, hazards, kills and combos, pickups and ambient sound, in play on the
+/// example's scene.
 /// </summary>
 public class TownTests : SceneTest
 {
