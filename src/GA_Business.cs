@@ -26,8 +26,7 @@ public class GA_Business
     private void CreateNewEvent(string eventName, string currency, int amount)
     {
         
-        Hashtable newItem;
-        newItem = new Hashtable() 
+        Hashtable newItem = new Hashtable() 
         {
             {GA_ServerFieldTypes.Fields[GA_ServerFieldTypes.FieldType.EventID], eventName}, 
             {GA_ServerFieldTypes.Fields[GA_ServerFieldTypes.FieldType.Currency], currency}, 
