@@ -89,8 +89,7 @@ public class GA_Archive
                         ArrayList pars = GA_MiniJSON.JsonDecode(parsJson) as ArrayList ?? new ArrayList();
                         foreach (Hashtable pHash in pars)
                         {
-                            GA_Submit.Item item;
-                            item = new GA_Submit.Item();                           
+                            GA_Submit.Item item = new GA_Submit.Item();
                             item.Type = categoryType;
                             item.Parameters = pHash;
                             // Stamped with the time of reading, not the time of the original
